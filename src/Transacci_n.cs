@@ -1,0 +1,256 @@
+using Autodisco = Autodesk.AutoCAD;
+using Autodis = Autodesk.AutoCAD.DatabaseServices;
+using Autodistance = Autodesk.AutoCAD.Geometry;
+using Autodice = Autodesk.AutoCAD.EditorInput;
+
+namespace Hélices
+{
+  /// <summary>
+  /// Facilita el manejo de transacciones
+  /// </summary>
+  public sealed class Transacción : System.IDisposable
+  {
+    /// <summary>
+    /// Objetos de las transacciones
+    /// </summary>
+    protected Autodis.Database m_db;
+    protected Autodis.Transaction m_trans;
+
+    /// <summary>
+    /// Constructor para la base de datos activa
+    /// </summary>
+    public Transacción()
+    {
+      m_db = Autodisco.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
+    }
+
+    /// <summary>
+    /// Constructor para una base de datos específica
+    /// </summary>
+    /// <param name="db">Base de datos a asociar</param>
+    public Transacción(Autodis.Database db)
+    {
+      m_db = db;
+    }
+
+    /// <summary>
+    /// Destructor
+    /// </summary>
+    ~Transacción()
+    {
+      Dispose(false);
+    }
+
+    /// <summary>
+    /// Implementación de IDisposable
+    /// </summary>
+    public void Dispose()
+    {
+      Dispose(true);
+      System.GC.SuppressFinalize(this);
+    }
+
+    protected void Dispose(bool eliminar)
+    {
+      if (eliminar && m_trans != null)
+        m_trans.Dispose();
+    }
+
+    /// <summary>
+    /// Métodos para el manejo manual de las transacciones
+    /// </summary>
+    public void Iniciar()
+    {
+      m_trans = m_db.TransactionManager.StartTransaction();
+    }
+
+    public void Completar()
+    {
+      m_trans.Commit();
+      m_trans = null;
+    }
+
+    public void Abortar()
+    {
+      m_trans.Abort();
+      m_trans = null;
+    }
+
+    /// <summary>
+    /// Acceso a la transacción interna
+    /// </summary>
+    public Autodis.Transaction trans { get { return m_trans; } }
+
+    /// <summary>
+    /// Acceso a la base de datos asociada
+    /// </summary>
+    public Autodis.Database bdatos { get { return m_db; } }
+
+    /// <summary>
+    /// Comprueba la existencia de un símbolo en una tabla específica
+    /// </summary>
+    /// <param name="tipoClase">Tipo de la tabla</param>
+    /// <param name="nombre">Nombre del símbolo</param>
+    /// <returns></returns>
+    public bool ExisteSímboloEnTabla(System.Type tipoClase, string nombre)
+    {
+      // ObjectId de la tabla
+      Autodis.ObjectId objIdTabla = App.Support.CadEntityHelper.GetTableIdForType(tipoClase, m_db);
+      // Referencia a la tabla
+      Autodis.SymbolTable tabla = (Autodis.SymbolTable)m_trans.GetObject(objIdTabla, Autodis.OpenMode.ForRead);
+      return tabla.Has(nombre);
+    }
+
+    /// <summary>
+    /// Añade un nuevo registro de símbolos a la tabla correspondiente
+    /// </summary>
+    /// <param name="nuevoReg">El nuevo registro a añadir</param>
+    public void AñadirNuevoRegSímbolo(Autodis.SymbolTableRecord nuevoReg)
+    {
+      Autodis.ObjectId objIdTabla = App.Support.CadEntityHelper.GetTableIdForType(nuevoReg.GetType(), m_db);
+      Autodis.SymbolTable tbl = (Autodis.SymbolTable)m_trans.GetObject(objIdTabla, Autodis.OpenMode.ForWrite);
+      Autodis.ObjectId id = tbl.Add(nuevoReg);
+      m_trans.AddNewlyCreatedDBObject(nuevoReg, true);
+    }
+
+    /// <summary>
+    /// Si el registro de bloques con el nombre especificado ya existe como símbolo, lo borra y lo recrea.
+    /// Si no existe, lo crea.
+    /// Devuelve el registro de bloques resultante.
+    /// </summary>
+    /// <param name="nombre">Nombre del bloque</param>
+    /// <returns></returns>
+    public Autodis.BlockTableRecord DefinirNuevoBloque(string nombre)
+    {
+      Autodis.BlockTableRecord bloque = null;
+
+      // Acceso a la tabla de bloques
+      Autodis.BlockTable tablaBloq = (Autodis.BlockTable)m_trans.GetObject(m_db.BlockTableId, Autodis.OpenMode.ForWrite);
+      
+      if (tablaBloq.Has(nombre))
+      {
+        // Si el bloque ya existe, se borra
+        bloque = (Autodis.BlockTableRecord)m_trans.GetObject(tablaBloq[nombre], Autodis.OpenMode.ForWrite);
+        Autodis.DBObject objAnidado = null;
+        foreach (Autodis.ObjectId idEnt in bloque)
+        {
+          objAnidado = m_trans.GetObject(idEnt, Autodis.OpenMode.ForWrite);
+          if (objAnidado != null)
+            objAnidado.Erase(true);
+        }
+      }
+      else
+      {
+        // Si no, se crea
+        bloque = new Autodis.BlockTableRecord();
+        bloque.Name = nombre;
+        Autodis.ObjectId idPresUltimaCol = tablaBloq.Add(bloque);
+        m_trans.AddNewlyCreatedDBObject(bloque, true);
+      }
+      return bloque;
+    }
+
+    /// <summary>
+    /// Define un nuevo bloque pero sin nombre
+    /// Devuelve el registro de bloque resultante
+    /// </summary>
+    /// <returns></returns>
+    public Autodis.BlockTableRecord DefinirBloqueSinNombre()
+    {
+      Autodis.BlockTableRecord bloque = null;
+      // Acceso a la tabla de bloques
+      Autodis.BlockTable tablaBloq = (Autodis.BlockTable)m_trans.GetObject(m_db.BlockTableId, Autodis.OpenMode.ForWrite);
+      // Creo el bloque
+      bloque = new Autodis.BlockTableRecord();
+      bloque.Name = App.Support.StringPool.DecodeString(4159);
+      Autodis.ObjectId idPresUltimaCol = tablaBloq.Add(bloque);
+      m_trans.AddNewlyCreatedDBObject(bloque, true);
+      return bloque;
+    }
+
+    /// <summary>
+    /// Convierte el objectId del simbolo en su nombre
+    /// </summary>
+    /// <param name="id">ObjectId del símbolo a convertir</param>
+    /// <returns></returns>
+    public string IdSímboloEnNombre(Autodis.ObjectId id)
+    {
+      string nombre = null;
+      Autodis.DBObject obj = m_trans.GetObject(id, Autodis.OpenMode.ForRead);
+      Autodis.SymbolTableRecord regSímbolo = obj as Autodis.SymbolTableRecord;
+      if (regSímbolo != null)
+        nombre = regSímbolo.Name;
+      return nombre;
+    }
+
+    /// <summary>
+    /// Comprueba si algún objeto está en una capa bloqueada
+    /// </summary>
+    /// <param name="ent">Entidad a comprobar</param>
+    /// <param name="mensaje">Indica mostrar el mensaje</param>
+    /// <returns></returns>
+    public bool EstáEnCapaBloqueada(Autodis.Entity ent, bool mensaje)
+    {
+      Autodis.LayerTableRecord capa = (Autodis.LayerTableRecord)m_trans.GetObject(ent.LayerId, Autodis.OpenMode.ForRead);
+      if (mensaje && capa.IsLocked)
+      {
+        Autodice.Editor ed = Autodisco.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor;
+        ed.WriteMessage(App.Support.StringPool.DecodeString(4164));
+      }
+      return capa.IsLocked;
+    }
+
+    /// <summary>
+    /// Recopila los ObjetId de los bloques que hay o no en la tabla
+    /// </summary>
+    /// <param name="excluirEmEp">Indica no incluir los que están en el EP</param>
+    /// <param name="excluirRefX">Indica no incluir las refX</param>
+    /// <param name="excluirRefXAnidadas">Indica no incluir las refX anidadas</param>
+    /// <param name="excluirSinNombre">Indica no incluir los bloques sin nombre</param>
+    /// <returns></returns>
+    public Autodis.ObjectIdCollection RecopilarBloques(bool excluirEmEp, bool excluirRefX,
+      bool excluirRefXAnidadas, bool excluirSinNombre)
+    {
+      Autodis.BlockTable tablaBloq = (Autodis.BlockTable)m_trans.GetObject(m_db.BlockTableId, Autodis.OpenMode.ForRead);
+      Autodis.ObjectIdCollection coleccBloq = new Autodis.ObjectIdCollection();
+      Autodis.BlockTableRecord tablaBloqRegistro = null;
+      foreach (Autodis.ObjectId idEnt in tablaBloq)
+      {
+        tablaBloqRegistro = (Autodis.BlockTableRecord)m_trans.GetObject(idEnt, Autodis.OpenMode.ForRead);
+        if (excluirEmEp && tablaBloqRegistro.IsLayout)
+          continue;
+        if (excluirRefXAnidadas && tablaBloqRegistro.IsDependent)
+          continue;
+        if (excluirRefX && (tablaBloqRegistro.IsFromExternalReference || tablaBloqRegistro.IsFromOverlayReference))
+          continue;
+        if (excluirSinNombre && tablaBloqRegistro.IsAnonymous)
+          continue;
+
+        // Se añade si ha pasado todos los controles
+        coleccBloq.Add(idEnt);
+      }
+      return coleccBloq;
+    }
+
+    /// <summary>
+    /// Recopila los ObjetId de las presentaciones que hay en la tabla
+    /// </summary>
+    /// <returns></returns>
+    public Autodis.ObjectIdCollection RecopilarPresentaciones()
+    {
+      Autodis.BlockTable tablaBloq = (Autodis.BlockTable)m_trans.GetObject(m_db.BlockTableId, Autodis.OpenMode.ForRead);
+      Autodis.ObjectIdCollection coleccBloq = new Autodis.ObjectIdCollection();
+      Autodis.BlockTableRecord tablaBloqRegistro = null;
+      foreach (Autodis.ObjectId idEnt in tablaBloq)
+      {
+        tablaBloqRegistro = (Autodis.BlockTableRecord)m_trans.GetObject(idEnt, Autodis.OpenMode.ForRead);
+        if (!tablaBloqRegistro.IsLayout)
+          continue;
+
+        // Se añade si ha pasado todos los controles
+        coleccBloq.Add(idEnt);
+      }
+      return coleccBloq;
+    }
+  }
+}
