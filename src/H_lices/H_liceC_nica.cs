@@ -1,5 +1,4 @@
 using System;
-using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
@@ -73,7 +72,7 @@ namespace Hélices
             double deltaPhi = cPI2 * mEspiras;
             double sentido = (mSentidoGiro == Sentido.Horario ? 1.0D : -1.0D);
 
-            for (double e = 0D; e < dEspira; e += paso)
+            for (double e = 0D; e < dEspira - paso / 2D; e += paso)
             {
                 x = (diámetroInicial - inclinaciónDiámetro * e) * Math.Cos((deltaPhi * e) * sentido / dEspira);
                 y = (diámetroInicial - inclinaciónDiámetro * e) * Math.Sin((deltaPhi * e) * sentido / dEspira);

@@ -1,0 +1,7 @@
+namespace Hélices.Properties
+{
+    internal static class Resources
+    {
+        internal const string ProductName = "Hélices";
+    }
+}

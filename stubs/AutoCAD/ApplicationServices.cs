@@ -1,0 +1,90 @@
+// Sustituto (stand-in) de la API .NET de AutoCAD: Autodesk.AutoCAD.ApplicationServices y las ventanas
+// (Autodesk.AutoCAD.Windows, Autodesk.Windows, Autodesk.Internal.Windows). No es AutoCAD: un solo documento
+// con su dibujo en memoria; los cuadros de diálogo son los reales de Windows Forms.
+using System;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+
+namespace Autodesk.AutoCAD.ApplicationServices
+{
+    public sealed class Document
+    {
+        internal Document()
+        {
+            Database = new Database();
+            Editor = new Editor(Database);
+        }
+
+        public Database Database { get; private set; }
+        public Editor Editor { get; private set; }
+    }
+
+    public sealed class DocumentCollection
+    {
+        internal DocumentCollection() { MdiActiveDocument = new Document(); }
+        public Document MdiActiveDocument { get; private set; }
+    }
+
+    public static class Application
+    {
+        private static readonly DocumentCollection mDocumentos = new DocumentCollection();
+        private static readonly Windows.Window mVentana = new Windows.Window();
+
+        public static DocumentCollection DocumentManager { get { return mDocumentos; } }
+
+        // La versión que comprueba el plug-in
+        public static Version Version { get { return new Version(18, 1); } }
+
+        public static Windows.Window MainWindow { get { return mVentana; } }
+
+        public static DialogResult ShowModalDialog(IntPtr propietario, Form formulario, bool persistir) { return formulario.ShowDialog(); }
+
+        public static DialogResult ShowModalDialog(IWin32Window propietario, Form formulario) { return formulario.ShowDialog(propietario); }
+
+        public static object GetSystemVariable(string nombre)
+        {
+            Document doc = mDocumentos.MdiActiveDocument;
+            if (string.Equals(nombre, "UCSORG", StringComparison.OrdinalIgnoreCase))
+                return doc.Editor.CurrentUserCoordinateSystem.CoordinateSystem3d.Origin;
+            return doc.Database.VariablesVista[nombre.ToUpperInvariant()];
+        }
+    }
+}
+
+namespace Autodesk.AutoCAD.Windows
+{
+    public sealed class Window
+    {
+        // No hay ventana principal de AutoCAD
+        public IntPtr Handle { get { return IntPtr.Zero; } }
+    }
+}
+
+namespace Autodesk.Windows
+{
+    public enum TaskDialogIcon { None, Information, Warning, Error, Shield }
+
+    /// <summary>
+    /// El cuadro de tareas se escribe en la consola y responde con el botón por defecto
+    /// </summary>
+    public sealed class TaskDialog
+    {
+        public string WindowTitle { get; set; }
+        public string MainInstruction { get; set; }
+        public TaskDialogIcon MainIcon { get; set; }
+        public bool AllowDialogCancellation { get; set; }
+        public int DefaultButton { get; set; }
+
+        public int Show(IntPtr propietario)
+        {
+            Console.Write("\n[" + WindowTitle + "] " + MainInstruction + "\n");
+            return DefaultButton;
+        }
+    }
+}
+
+namespace Autodesk.Internal.Windows
+{
+    public class ControlToolTip : ToolTip { }
+}
