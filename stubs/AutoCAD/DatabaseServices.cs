@@ -34,7 +34,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public static bool operator !=(ObjectId a, ObjectId b) { return a.Objeto != b.Objeto; }
         public override bool Equals(object obj) { return obj is ObjectId && this == (ObjectId)obj; }
         public override int GetHashCode() { return IsNull ? 0 : Objeto.GetHashCode(); }
-        public override string ToString() { return IsNull ? "(0)" : "(" + Objeto.Handle + ")"; }
     }
 
     public class ObjectIdCollection : Collection<ObjectId>
@@ -45,8 +44,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public sealed class IdPair
     {
-        internal IdPair(ObjectId clave, ObjectId valor, bool clonado) { Key = clave; Value = valor; IsCloned = clonado; }
-        public ObjectId Key { get; private set; }
+        internal IdPair(ObjectId valor, bool clonado) { Value = valor; IsCloned = clonado; }
         public ObjectId Value { get; private set; }
         public bool IsCloned { get; private set; }
     }
@@ -121,12 +119,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 PuntosAjuste.Add(pt);
             TangenteInicial = tangenteInicial;
             TangenteFinal = tangenteFinal;
-            Degree = orden;
-            FitTolerance = toleranciaAjuste;
         }
-
-        public int Degree { get; private set; }
-        public double FitTolerance { get; private set; }
 
         public override void TransformBy(Matrix3d transformación)
         {
@@ -345,13 +338,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Vector3d Pucsydir { get; internal set; }
 
         /// <summary>
-        /// Copia las entidades en el bloque propietario y anota cada pareja original-copia
+        /// Copia las entidades en el bloque propietario y anota cada copia
         /// </summary>
         public void DeepCloneObjects(ObjectIdCollection ids, ObjectId idPropietario, IdMapping mapa, bool diferirTraducción)
         {
             BlockTableRecord propietario = (BlockTableRecord)idPropietario.Objeto;
             foreach (ObjectId id in ids)
-                mapa.Pares.Add(new IdPair(id, propietario.AppendEntity((Entity)id.Objeto.Clone()), true));
+                mapa.Pares.Add(new IdPair(propietario.AppendEntity((Entity)id.Objeto.Clone()), true));
         }
     }
 }

@@ -36,11 +36,6 @@ namespace Autodesk.AutoCAD.Geometry
 
         public double X { get { return _x; } }
         public double Y { get { return _y; } }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0},{1})", _x, _y);
-        }
     }
 
     public struct Vector2d

@@ -14,16 +14,9 @@ namespace Autodesk.AutoCAD.Runtime
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class CommandMethodAttribute : Attribute
     {
-        public CommandMethodAttribute(string grupo, string nombreGlobal, CommandFlags opciones)
-        {
-            GroupName = grupo;
-            GlobalName = nombreGlobal;
-            Flags = opciones;
-        }
+        public CommandMethodAttribute(string grupo, string nombreGlobal, CommandFlags opciones) { GlobalName = nombreGlobal; }
 
-        public string GroupName { get; private set; }
         public string GlobalName { get; private set; }
-        public CommandFlags Flags { get; private set; }
     }
 
     public enum DistanceUnitFormat { Current = -1, Scientific = 1, Decimal = 2, Engineering = 3, Architectural = 4, Fractional = 5 }
