@@ -111,22 +111,17 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class Spline : Entity
     {
         internal Point3dCollection PuntosAjuste = new Point3dCollection();
-        internal Vector3d TangenteInicial, TangenteFinal;
 
         public Spline(Point3dCollection puntosAjuste, Vector3d tangenteInicial, Vector3d tangenteFinal, int orden, double toleranciaAjuste)
         {
             foreach (Point3d pt in puntosAjuste)
                 PuntosAjuste.Add(pt);
-            TangenteInicial = tangenteInicial;
-            TangenteFinal = tangenteFinal;
         }
 
         public override void TransformBy(Matrix3d transformación)
         {
             for (int i = 0; i < PuntosAjuste.Count; i++)
                 PuntosAjuste[i] = PuntosAjuste[i].TransformBy(transformación);
-            TangenteInicial = TangenteInicial.TransformBy(transformación);
-            TangenteFinal = TangenteFinal.TransformBy(transformación);
         }
 
         public override object Clone()
