@@ -38,9 +38,37 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public static Windows.Window MainWindow { get { return mVentana; } }
 
-        public static DialogResult ShowModalDialog(IntPtr propietario, Form formulario, bool persistir) { return formulario.ShowDialog(); }
+        public static DialogResult ShowModalDialog(IntPtr propietario, Form formulario, bool persistir) { return Mostrar(null, formulario); }
 
-        public static DialogResult ShowModalDialog(IWin32Window propietario, Form formulario) { return formulario.ShowDialog(propietario); }
+        public static DialogResult ShowModalDialog(IWin32Window propietario, Form formulario) { return Mostrar(propietario, formulario); }
+
+        // Mono cierra el cuadro modal en cuanto un botón le da su DialogResult, antes del manejador Click del cuadro.
+        // En AutoCAD el cuadro sigue abierto si ese manejador lo deja en None: aquí se vuelve a mostrar donde estaba
+        private static DialogResult Mostrar(IWin32Window propietario, Form formulario)
+        {
+            bool rechazado = false;
+            Action<Control> vigilar = null;
+            vigilar = padre =>
+            {
+                foreach (Control control in padre.Controls)
+                {
+                    Button botón = control as Button;
+                    if (botón != null && botón.DialogResult != DialogResult.None)
+                        botón.Click += (s, e) => rechazado = formulario.DialogResult == DialogResult.None;
+                    vigilar(control);
+                }
+            };
+            vigilar(formulario);
+
+            DialogResult resultado;
+            do
+            {
+                rechazado = false;
+                resultado = formulario.ShowDialog(propietario);
+                formulario.StartPosition = FormStartPosition.Manual;
+            } while (rechazado);
+            return resultado;
+        }
 
         public static object GetSystemVariable(string nombre)
         {

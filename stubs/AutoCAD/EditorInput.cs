@@ -129,9 +129,11 @@ namespace Autodesk.AutoCAD.EditorInput
         private readonly Database mBd;
         internal Editor(Database bd) { mBd = bd; }
 
-        // Escribe la solicitud y lee una línea de la consola; null al acabarse la entrada
+        // Escribe la solicitud y lee una línea de la consola; null al acabarse la entrada. Antes, como la línea de
+        // comandos de AutoCAD, atiende los mensajes pendientes de las ventanas: un cuadro oculto deja la pantalla
         internal static string Solicitar(string mensaje)
         {
+            System.Windows.Forms.Application.DoEvents();
             Console.Write(mensaje);
             string línea = Console.ReadLine();
             return línea == null ? null : línea.Trim();

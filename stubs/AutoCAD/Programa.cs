@@ -32,6 +32,7 @@ namespace Autodesk.AutoCAD
 
             while (true)
             {
+                System.Windows.Forms.Application.DoEvents();
                 Console.Write("\nComando: ");
                 string línea = Console.ReadLine();
                 if (línea == null)

@@ -44,21 +44,20 @@ namespace Hélices.Pruebas
         }
 
         /// <summary>
-        /// Ejecuta el comando; 'enCuadro' actúa sobre el cuadro abierto y debe cerrarlo. Devuelve lo escrito en la consola
+        /// Ejecuta el comando; cada paso actúa sobre el cuadro abierto en una espera posterior y el último debe cerrarlo.
+        /// Devuelve lo escrito en la consola
         /// </summary>
-        public static string Ejecutar(string entrada, Action<DlgHélices> enCuadro)
+        public static string Ejecutar(string entrada, params Action<DlgHélices>[] pasos)
         {
             StringWriter salida = new StringWriter();
             Console.SetIn(new StringReader(entrada));
             Console.SetOut(salida);
-            EventHandler alEsperar = null;
-            alEsperar = (s, e) =>
+            int paso = 0;
+            EventHandler alEsperar = (s, e) =>
             {
                 DlgHélices cuadro = System.Windows.Forms.Application.OpenForms.OfType<DlgHélices>().FirstOrDefault(f => f.Visible);
-                if (cuadro == null)
-                    return;
-                System.Windows.Forms.Application.Idle -= alEsperar;
-                enCuadro(cuadro);
+                if (cuadro != null && paso < pasos.Length)
+                    pasos[paso++](cuadro);
             };
             System.Windows.Forms.Application.Idle += alEsperar;
             try

@@ -138,7 +138,7 @@ namespace Hélices.Pruebas
         }
 
         [Fact]
-        public void LosCamposNoVálidosAvisanYElCuadroSigueAbierto()
+        public void LosCamposNoVálidosAvisanYElCuadroSigueAbiertoHastaQueSeCorrigen()
         {
             List<string> estados = new List<string>();
             // Aceptar comprueba todos los campos; en la esférica recalcula los demás desde la base,
@@ -155,7 +155,7 @@ namespace Hélices.Pruebas
                 estados.Add(c.DialogResult + " " + c.Visible);
                 Comando.Control(c, campo).Text = "2";
             };
-            string salida = Comando.Ejecutar("", c =>
+            string salida = Comando.Ejecutar("0,0,0\n\n", c =>
             {
                 rechazar(c, "tbRadioBase", "");
                 rechazar(c, "tbRadioBase", "-1");
@@ -167,14 +167,20 @@ namespace Hélices.Pruebas
                 ((RadioButton)Comando.Control(c, "rbEsférica")).Checked = true;
                 rechazar(c, "tbRadioCara", "50");
                 rechazar(c, "tbAltura", "50");
-                Comando.Pulsar(c, "btnCancelar");
+            }, c =>
+            {
+                // En una espera posterior del mismo comando: el valor corregido se acepta
+                ((RadioButton)Comando.Control(c, "rbCilíndrica")).Checked = true;
+                Comando.Control(c, "tbRadioBase").Text = "6";
+                Comando.Pulsar(c, "btnAceptar");
             });
             Assert.All(estados, e => Assert.Equal("None True", e));
             Assert.Equal(7, estados.Count);
             string[] avisos = { Mensajes.RadioBaseInválido, Mensajes.RadioBaseNO, Mensajes.PasoAlturaHeliceNO, Mensajes.PasoAlturaHeliceNO,
                 Mensajes.RadioCaraYBaseCero, Mensajes.RadioCaraMayor, Mensajes.AlturaHeliceMayor };
             Assert.Equal(avisos.Select(a => "[" + Mensajes.ErrorNúmeroWindowTitle + "] " + a), salida.Split('\n').Where(l => l.StartsWith("[")));
-            Assert.Empty(Comando.SacarSplines());
+            foreach (Point3d q in Assert.Single(Comando.SacarSplines()).PuntosAjuste)
+                Assert.Equal(3.0, RadioAlEje(q, Point3d.Origin), 9);
         }
 
         [Fact]
