@@ -125,7 +125,7 @@ namespace Hélices
 		public static Point3d ProyectarPuntoSCU(Point3d p, Point3d q, Vector3d normal)
 		{
 			Plane plane = new Plane(q, normal);
-			Point3d point3d = (Point3d)Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable("UCSORG");
+			Point3d point3d = (Point3d)Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable("VIEWDIR");
 			Vector3d direccionSCU = BDatos.SCPenSCU(point3d.GetAsVector());
 			return p.Project(plane, direccionSCU);
 		}
@@ -133,7 +133,7 @@ namespace Hélices
 		public static Point3d ProyectarPuntoSCP(Point3d p, Point3d q, Vector3d normal)
 		{
 			Plane plane = new Plane(q, normal);
-			Point3d point3d = (Point3d)Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable("UCSORG");
+			Point3d point3d = (Point3d)Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable("VIEWDIR");
 			Vector3d direccion = point3d.GetAsVector();
 			return p.Project(plane, direccion);
 		}

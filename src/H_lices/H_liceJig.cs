@@ -1,3 +1,4 @@
+using System;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
@@ -49,7 +50,7 @@ namespace Hélices
 
 		protected override bool Update()
 		{
-			if (ánguloNuevo > Tolerance.Global.EqualPoint)
+			if (Math.Abs(ánguloNuevo - ánguloActual) > Tolerance.Global.EqualPoint)
 			{
 				transformación = Matrix3d.Rotation(ánguloNuevo - ánguloActual, normal, puntoBase);
 				base.Entity.TransformBy(transformación);

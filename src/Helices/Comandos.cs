@@ -21,7 +21,7 @@ namespace Hélices
         static public void Hélice()
         {
             int H = Application.Version.Major;
-            if (H != 18 || Application.Version.Minor != 1)
+            if (H < 18 || (H == 18 && Application.Version.Minor < 1))
             {
                 if (Application.Version.Major < 18)
                 {

@@ -33,8 +33,8 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public static DocumentCollection DocumentManager { get { return mDocumentos; } }
 
-        // La versión que comprueba el plug-in
-        public static Version Version { get { return new Version(18, 1); } }
+        // La versión que comprueba el plug-in; una prueba puede cambiarla
+        public static Version Version { get; internal set; } = new Version(18, 1);
 
         public static Windows.Window MainWindow { get { return mVentana; } }
 
@@ -72,10 +72,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public static object GetSystemVariable(string nombre)
         {
-            Document doc = mDocumentos.MdiActiveDocument;
-            if (string.Equals(nombre, "UCSORG", StringComparison.OrdinalIgnoreCase))
-                return doc.Editor.CurrentUserCoordinateSystem.CoordinateSystem3d.Origin;
-            return doc.Database.VariablesVista[nombre.ToUpperInvariant()];
+            return mDocumentos.MdiActiveDocument.Database.VariablesVista[nombre.ToUpperInvariant()];
         }
     }
 }

@@ -32,6 +32,7 @@ namespace Hélices.Pruebas
             dwg.TileMode = false;
             ed.CurrentUserCoordinateSystem = Matrix3d.Identity;
             dwg.TileMode = true;
+            dwg.VariablesVista["VIEWDIR"] = Point3d.Origin + Geometría.kEjeZ;
             Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
         }
 
@@ -200,13 +201,15 @@ namespace Hélices.Pruebas
         }
 
         [Fact]
-        public void GeometríaProyectaSegúnElOrigenDelSCP()
+        public void GeometríaProyectaSegúnLaDirecciónDeLaVista()
         {
-            ed.CurrentUserCoordinateSystem = Matrix3d.AlignCoordinateSystem(Point3d.Origin, Geometría.kEjeX, Geometría.kEjeY, Geometría.kEjeZ,
-                new Point3d(1, 0, 0), Geometría.kEjeY, new Vector3d(-1, 0, 0), Geometría.kEjeZ);
-            Vector3d normal = new Vector3d(1, 1, 0);
-            Comando.Cerca(new Point3d(-3, 3, 0), Geometría.ProyectarPuntoSCP(new Point3d(3, 3, 0), Point3d.Origin, normal));
-            Comando.Cerca(new Point3d(3, -3, 0), Geometría.ProyectarPuntoSCU(new Point3d(3, 3, 0), Point3d.Origin, normal));
+            // El dibujo inicial: SCU y vista en planta
+            Comando.Cerca(new Point3d(3, 3, 0), Geometría.ProyectarPuntoSCU(new Point3d(3, 3, 2), Point3d.Origin, Geometría.kEjeZ));
+            // VIEWDIR está en el SCP; ProyectarPuntoSCU la pasa al SCU
+            ed.CurrentUserCoordinateSystem = cSCPGirado;
+            dwg.VariablesVista["VIEWDIR"] = new Point3d(1, 0, 1);
+            Comando.Cerca(new Point3d(1, 3, 0), Geometría.ProyectarPuntoSCP(new Point3d(3, 3, 2), Point3d.Origin, Geometría.kEjeZ));
+            Comando.Cerca(new Point3d(3, 1, 0), Geometría.ProyectarPuntoSCU(new Point3d(3, 3, 2), Point3d.Origin, Geometría.kEjeZ));
         }
 
         [Fact]

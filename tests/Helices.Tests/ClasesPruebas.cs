@@ -1,6 +1,9 @@
 using System;
 using System.Globalization;
+using System.IO;
 using System.Threading;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Microsoft.Win32;
 using Xunit;
@@ -26,6 +29,24 @@ namespace Hélices.Pruebas
             Assert.Equal(2.0, horaria[12].Y, 9);
             Assert.True(horaria[3].Y > 2.0);
             Assert.True(antihoraria[3].Y < 2.0);
+        }
+
+        [Fact]
+        public void LaHéliceArrastradaVuelveAlÁnguloCero()
+        {
+            // Como AutoCAD al mover el cursor: Sampler y, si hay cambio, Update
+            Point3dCollection puntos = new Point3dCollection();
+            puntos.Add(new Point3d(2, 0, 0));
+            HéliceJig jig = new HéliceJig(Point3d.Origin, 0.0, Matrix3d.Identity, new Spline(puntos, Geometría.kEjeX, Geometría.kEjeX, 2, 0));
+            EntityJig arrastre = jig;
+            Console.SetIn(new StringReader("90\n0\n"));
+            foreach (Point3d esperado in new[] { new Point3d(0, 2, 0), new Point3d(2, 0, 0) })
+            {
+                Assert.Equal(SamplerStatus.OK, arrastre.Sampler(new JigPrompts()));
+                arrastre.Update();
+                Comando.Cerca(esperado, ((Spline)jig.GetEntity()).PuntosAjuste[0]);
+            }
+            Assert.Equal(0.0, jig.Ángulo());
         }
 
         [Fact]

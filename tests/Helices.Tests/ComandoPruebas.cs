@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Xunit;
+using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 
 namespace Hélices.Pruebas
 {
@@ -35,6 +36,23 @@ namespace Hélices.Pruebas
             Comando.Cerca(new Point3d(1, 3, 0), p[0]);
             Comando.Cerca(new Point3d(1 + Math.Cos(Math.PI * 75 / 180), 2 + Math.Sin(Math.PI * 75 / 180), 1.0 / 24), p[1]);
             Comando.Cerca(new Point3d(1, 3, 3), p[72]);
+        }
+
+        [Fact]
+        public void UnaVersiónPosteriorDeAutoCADSirveYUnaAnteriorNo()
+        {
+            try
+            {
+                Application.Version = new Version(24, 3);
+                Comando.Ejecutar("0,0,0\n0\n", c => Comando.Pulsar(c, "btnAceptar"));
+                Assert.Single(Comando.SacarSplines());
+                Application.Version = new Version(18, 0);
+                Assert.Contains("Se requiere como mínimo", Comando.Ejecutar(""));
+            }
+            finally
+            {
+                Application.Version = new Version(18, 1);
+            }
         }
 
         [Fact]
