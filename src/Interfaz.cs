@@ -1,8 +1,8 @@
-using Autodisco = Autodesk.AutoCAD;
-using Autodis = Autodesk.AutoCAD.DatabaseServices;
-using Autodistance = Autodesk.AutoCAD.Geometry;
-using Autodism = Autodesk.AutoCAD.Runtime;
-using Autodice = Autodesk.AutoCAD.EditorInput;
+using AcAp = Autodesk.AutoCAD.ApplicationServices;
+using AcDb = Autodesk.AutoCAD.DatabaseServices;
+using AcGe = Autodesk.AutoCAD.Geometry;
+using AcRx = Autodesk.AutoCAD.Runtime;
+using AcEd = Autodesk.AutoCAD.EditorInput;
 
 namespace Hélices
 {
@@ -24,7 +24,7 @@ namespace Hélices
     /// <param name="msj">Lo que desees escribir en la línea de comandos</param>
     public static void MostrarEnLíneaComando(string msj)
     {
-      Autodice.Editor ed = Autodisco.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor;
+      AcEd.Editor ed = AcAp.Application.DocumentManager.MdiActiveDocument.Editor;
       ed.WriteMessage(msj);
     }
 
@@ -35,11 +35,11 @@ namespace Hélices
     /// <param name="unidad">Unidad de trabajo</param>
     /// <param name="prec">Precisión a aplicar</param>
     /// <returns></returns>
-    public static string PuntoEnCadena(Autodistance.Point3d pt, Autodism.DistanceUnitFormat unidad, int prec)
+    public static string PuntoEnCadena(AcGe.Point3d pt, AcRx.DistanceUnitFormat unidad, int prec)
     {
-      string x = Autodism.Converter.DistanceToString(pt.X, unidad, prec);
-      string y = Autodism.Converter.DistanceToString(pt.Y, unidad, prec);
-      string z = Autodism.Converter.DistanceToString(pt.Z, unidad, prec);
+      string x = AcRx.Converter.DistanceToString(pt.X, unidad, prec);
+      string y = AcRx.Converter.DistanceToString(pt.Y, unidad, prec);
+      string z = AcRx.Converter.DistanceToString(pt.Z, unidad, prec);
       return "(" + x + ", " + y + ", " + z + ")";
     }
 
@@ -48,9 +48,9 @@ namespace Hélices
     /// </summary>
     /// <param name="pt">Punto a convertir</param>
     /// <returns></returns>
-    public static string PuntoEnCadena(Autodistance.Point3d pt)
+    public static string PuntoEnCadena(AcGe.Point3d pt)
     {
-      return PuntoEnCadena(pt, (Autodism.DistanceUnitFormat)(-1), -1);
+      return PuntoEnCadena(pt, (AcRx.DistanceUnitFormat)(-1), -1);
     }
 
     /// <summary>
@@ -60,10 +60,10 @@ namespace Hélices
     /// <param name="unidad">Unidad de trabajo</param>
     /// <param name="prec">Precisión a aplicar</param>
     /// <returns></returns>
-    public static string PuntoEnCadena(Autodistance.Point2d pt, Autodism.DistanceUnitFormat unidad, int prec)
+    public static string PuntoEnCadena(AcGe.Point2d pt, AcRx.DistanceUnitFormat unidad, int prec)
     {
-      string x = Autodism.Converter.DistanceToString(pt.X, unidad, prec);
-      string y = Autodism.Converter.DistanceToString(pt.Y, unidad, prec);
+      string x = AcRx.Converter.DistanceToString(pt.X, unidad, prec);
+      string y = AcRx.Converter.DistanceToString(pt.Y, unidad, prec);
       return "(" + x + ", " + y + ")";
     }
 
@@ -72,9 +72,9 @@ namespace Hélices
     /// </summary>
     /// <param name="pt">Punto a convertir</param>
     /// <returns></returns>
-    public static string PuntoEnCadena(Autodistance.Point2d pt)
+    public static string PuntoEnCadena(AcGe.Point2d pt)
     {
-      return PuntoEnCadena(pt, (Autodism.DistanceUnitFormat)(-1), -1);
+      return PuntoEnCadena(pt, (AcRx.DistanceUnitFormat)(-1), -1);
     }
 
     /// <summary>
@@ -84,11 +84,11 @@ namespace Hélices
     /// <param name="unidad">Unidad de trabajo</param>
     /// <param name="prec">Precisión a aplicar</param>
     /// <returns></returns>
-    public static string VectorEnCadena(Autodistance.Vector3d v, Autodism.DistanceUnitFormat unidad, int prec)
+    public static string VectorEnCadena(AcGe.Vector3d v, AcRx.DistanceUnitFormat unidad, int prec)
     {
-      string x = Autodism.Converter.DistanceToString(v.X, unidad, prec);
-      string y = Autodism.Converter.DistanceToString(v.Y, unidad, prec);
-      string z = Autodism.Converter.DistanceToString(v.Z, unidad, prec);
+      string x = AcRx.Converter.DistanceToString(v.X, unidad, prec);
+      string y = AcRx.Converter.DistanceToString(v.Y, unidad, prec);
+      string z = AcRx.Converter.DistanceToString(v.Z, unidad, prec);
       return "(" + x + ", " + y + ", " + z + ")";
     }
 
@@ -97,9 +97,9 @@ namespace Hélices
     /// </summary>
     /// <param name="v">Vector a convertir</param>
     /// <returns></returns>
-    public static string VectorEnCadena(Autodistance.Vector3d v)
+    public static string VectorEnCadena(AcGe.Vector3d v)
     {
-      return VectorEnCadena(v, (Autodism.DistanceUnitFormat)(-1), -1);
+      return VectorEnCadena(v, (AcRx.DistanceUnitFormat)(-1), -1);
     }
 
     /// <summary>
@@ -109,10 +109,10 @@ namespace Hélices
     /// <param name="unidad">Unidad de trabajo</param>
     /// <param name="prec">Precisión a aplicar</param>
     /// <returns></returns>
-    public static string VectorEnCadena(Autodistance.Vector2d v, Autodism.DistanceUnitFormat unidad, int prec)
+    public static string VectorEnCadena(AcGe.Vector2d v, AcRx.DistanceUnitFormat unidad, int prec)
     {
-      string x = Autodism.Converter.DistanceToString(v.X, unidad, prec);
-      string y = Autodism.Converter.DistanceToString(v.Y, unidad, prec);
+      string x = AcRx.Converter.DistanceToString(v.X, unidad, prec);
+      string y = AcRx.Converter.DistanceToString(v.Y, unidad, prec);
       return "(" + x + ", " + y + ")";
     }
 
@@ -121,9 +121,9 @@ namespace Hélices
     /// </summary>
     /// <param name="v">Vector a convertir</param>
     /// <returns></returns>
-    public static string VectorEnCadena(Autodistance.Vector2d v)
+    public static string VectorEnCadena(AcGe.Vector2d v)
     {
-      return VectorEnCadena(v, (Autodism.DistanceUnitFormat)(-1), -1);
+      return VectorEnCadena(v, (AcRx.DistanceUnitFormat)(-1), -1);
     }
 
     /// <summary>
@@ -132,11 +132,11 @@ namespace Hélices
     /// </summary>
     /// <param name="obj">RXObject a evaluar</param>
     /// <returns></returns>
-    public static string ObjEnCadenaClaseRx(Autodism.RXObject obj)
+    public static string ObjEnCadenaClaseRx(AcRx.RXObject obj)
     {
       if (obj == null)
         return "<Ninguna clase>";
-      Autodism.RXClass nombreClase = obj.GetRXClass();
+      AcRx.RXClass nombreClase = obj.GetRXClass();
       if (nombreClase == null)
         return "<Ninguna clase>";
       return nombreClase.Name;
@@ -147,7 +147,7 @@ namespace Hélices
     /// </summary>
     /// <param name="obj">El objeto a evaluar</param>
     /// <returns></returns>
-    public static string ObjEnCadenaClaseRxYRótulo(Autodis.DBObject obj)
+    public static string ObjEnCadenaClaseRxYRótulo(AcDb.DBObject obj)
     {
       return ObjEnCadenaClaseRx(obj) + "(" + obj.Handle.ToString() + ")";
     }
@@ -158,15 +158,15 @@ namespace Hélices
     /// </summary>
     /// <param name="idObj">ObjectId del objeto a evaluar</param>
     /// <returns></returns>
-    public static string ObjEnCadenaClaseRxYRótulo(Autodis.ObjectId idObj)
+    public static string ObjEnCadenaClaseRxYRótulo(AcDb.ObjectId idObj)
     {
       string cadena = "<Ninguna clase>";
       if (!idObj.IsNull)
       {
-        Autodis.TransactionManager tm = idObj.Database.TransactionManager;
-        using (Autodis.Transaction trans = tm.StartTransaction())
+        AcDb.TransactionManager tm = idObj.Database.TransactionManager;
+        using (AcDb.Transaction trans = tm.StartTransaction())
         {
-          Autodis.DBObject obj = trans.GetObject(idObj, Autodis.OpenMode.ForRead, true);
+          AcDb.DBObject obj = trans.GetObject(idObj, AcDb.OpenMode.ForRead, true);
           cadena = ObjEnCadenaClaseRxYRótulo(obj);
           trans.Commit();
         }
@@ -214,7 +214,7 @@ namespace Hélices
     /// </summary>
     /// <param name="db">Base de datos</param>
     /// <returns></returns>
-    public static string BaseDatosEnCadena(Autodis.Database db)
+    public static string BaseDatosEnCadena(AcDb.Database db)
     {
       if (db == null)
         return "<Sin Database>";
@@ -228,17 +228,17 @@ namespace Hélices
     /// <param name="pordef">Valor por defecto</param>
     /// <param name="respuesta">Respuesta que se ha dado</param>
     /// <returns></returns>
-    public static Autodice.PromptStatus SolicitarSíNo(string msj, bool pordef, out bool respuesta)
+    public static AcEd.PromptStatus SolicitarSíNo(string msj, bool pordef, out bool respuesta)
     {
-      Autodice.Editor ed = Autodisco.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor;
+      AcEd.Editor ed = AcAp.Application.DocumentManager.MdiActiveDocument.Editor;
       respuesta = false;
       string cadRespuesta = pordef ? "Si" : "No";
-      Autodice.PromptKeywordOptions promptOp = new Autodice.PromptKeywordOptions(msj);
+      AcEd.PromptKeywordOptions promptOp = new AcEd.PromptKeywordOptions(msj);
       promptOp.Keywords.Add("Si");
       promptOp.Keywords.Add("No");
       promptOp.Keywords.Default = cadRespuesta;
-      Autodice.PromptResult pr = ed.GetKeywords(promptOp);
-      if (pr.Status == Autodice.PromptStatus.OK && pr.StringResult == "Si")
+      AcEd.PromptResult pr = ed.GetKeywords(promptOp);
+      if (pr.Status == AcEd.PromptStatus.OK && pr.StringResult == "Si")
         respuesta = true;
 
       return pr.Status;
@@ -249,14 +249,14 @@ namespace Hélices
     /// </summary>
     /// <param name="conjSel">Conjunto de selección</param>
     /// <returns></returns>
-    public static bool ObtenerConjSelUsuario(out Autodis.ObjectIdCollection conjSel)
+    public static bool ObtenerConjSelUsuario(out AcDb.ObjectIdCollection conjSel)
     {
       conjSel = null;
-      Autodice.Editor ed = Autodisco.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor;
-      Autodice.PromptSelectionResult resul = ed.GetSelection();
-      if (resul.Status != Autodice.PromptStatus.OK)
+      AcEd.Editor ed = AcAp.Application.DocumentManager.MdiActiveDocument.Editor;
+      AcEd.PromptSelectionResult resul = ed.GetSelection();
+      if (resul.Status != AcEd.PromptStatus.OK)
         return false;
-      conjSel = new Autodis.ObjectIdCollection(resul.Value.GetObjectIds());
+      conjSel = new AcDb.ObjectIdCollection(resul.Value.GetObjectIds());
       return true;
     }
   }

@@ -1,7 +1,6 @@
-using Autodisco = Autodesk.AutoCAD;
-using Autodis = Autodesk.AutoCAD.DatabaseServices;
-using Autodistance = Autodesk.AutoCAD.Geometry;
-using Autodice = Autodesk.AutoCAD.EditorInput;
+using AcAp = Autodesk.AutoCAD.ApplicationServices;
+using AcDb = Autodesk.AutoCAD.DatabaseServices;
+using AcEd = Autodesk.AutoCAD.EditorInput;
 
 namespace Hélices
 {
@@ -13,22 +12,22 @@ namespace Hélices
     /// <summary>
     /// Objetos de las transacciones
     /// </summary>
-    protected Autodis.Database m_db;
-    protected Autodis.Transaction m_trans;
+    protected AcDb.Database m_db;
+    protected AcDb.Transaction m_trans;
 
     /// <summary>
     /// Constructor para la base de datos activa
     /// </summary>
     public Transacción()
     {
-      m_db = Autodisco.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
+      m_db = AcAp.Application.DocumentManager.MdiActiveDocument.Database;
     }
 
     /// <summary>
     /// Constructor para una base de datos específica
     /// </summary>
     /// <param name="db">Base de datos a asociar</param>
-    public Transacción(Autodis.Database db)
+    public Transacción(AcDb.Database db)
     {
       m_db = db;
     }
@@ -79,12 +78,12 @@ namespace Hélices
     /// <summary>
     /// Acceso a la transacción interna
     /// </summary>
-    public Autodis.Transaction trans { get { return m_trans; } }
+    public AcDb.Transaction trans { get { return m_trans; } }
 
     /// <summary>
     /// Acceso a la base de datos asociada
     /// </summary>
-    public Autodis.Database bdatos { get { return m_db; } }
+    public AcDb.Database bdatos { get { return m_db; } }
 
     /// <summary>
     /// Comprueba la existencia de un símbolo en una tabla específica
@@ -95,9 +94,9 @@ namespace Hélices
     public bool ExisteSímboloEnTabla(System.Type tipoClase, string nombre)
     {
       // ObjectId de la tabla
-      Autodis.ObjectId objIdTabla = App.Support.CadEntityHelper.GetTableIdForType(tipoClase, m_db);
+      AcDb.ObjectId objIdTabla = App.Support.CadEntityHelper.GetTableIdForType(tipoClase, m_db);
       // Referencia a la tabla
-      Autodis.SymbolTable tabla = (Autodis.SymbolTable)m_trans.GetObject(objIdTabla, Autodis.OpenMode.ForRead);
+      AcDb.SymbolTable tabla = (AcDb.SymbolTable)m_trans.GetObject(objIdTabla, AcDb.OpenMode.ForRead);
       return tabla.Has(nombre);
     }
 
@@ -105,11 +104,11 @@ namespace Hélices
     /// Añade un nuevo registro de símbolos a la tabla correspondiente
     /// </summary>
     /// <param name="nuevoReg">El nuevo registro a añadir</param>
-    public void AñadirNuevoRegSímbolo(Autodis.SymbolTableRecord nuevoReg)
+    public void AñadirNuevoRegSímbolo(AcDb.SymbolTableRecord nuevoReg)
     {
-      Autodis.ObjectId objIdTabla = App.Support.CadEntityHelper.GetTableIdForType(nuevoReg.GetType(), m_db);
-      Autodis.SymbolTable tbl = (Autodis.SymbolTable)m_trans.GetObject(objIdTabla, Autodis.OpenMode.ForWrite);
-      Autodis.ObjectId id = tbl.Add(nuevoReg);
+      AcDb.ObjectId objIdTabla = App.Support.CadEntityHelper.GetTableIdForType(nuevoReg.GetType(), m_db);
+      AcDb.SymbolTable tbl = (AcDb.SymbolTable)m_trans.GetObject(objIdTabla, AcDb.OpenMode.ForWrite);
+      AcDb.ObjectId id = tbl.Add(nuevoReg);
       m_trans.AddNewlyCreatedDBObject(nuevoReg, true);
     }
 
@@ -120,21 +119,21 @@ namespace Hélices
     /// </summary>
     /// <param name="nombre">Nombre del bloque</param>
     /// <returns></returns>
-    public Autodis.BlockTableRecord DefinirNuevoBloque(string nombre)
+    public AcDb.BlockTableRecord DefinirNuevoBloque(string nombre)
     {
-      Autodis.BlockTableRecord bloque = null;
+      AcDb.BlockTableRecord bloque = null;
 
       // Acceso a la tabla de bloques
-      Autodis.BlockTable tablaBloq = (Autodis.BlockTable)m_trans.GetObject(m_db.BlockTableId, Autodis.OpenMode.ForWrite);
+      AcDb.BlockTable tablaBloq = (AcDb.BlockTable)m_trans.GetObject(m_db.BlockTableId, AcDb.OpenMode.ForWrite);
       
       if (tablaBloq.Has(nombre))
       {
         // Si el bloque ya existe, se borra
-        bloque = (Autodis.BlockTableRecord)m_trans.GetObject(tablaBloq[nombre], Autodis.OpenMode.ForWrite);
-        Autodis.DBObject objAnidado = null;
-        foreach (Autodis.ObjectId idEnt in bloque)
+        bloque = (AcDb.BlockTableRecord)m_trans.GetObject(tablaBloq[nombre], AcDb.OpenMode.ForWrite);
+        AcDb.DBObject objAnidado = null;
+        foreach (AcDb.ObjectId idEnt in bloque)
         {
-          objAnidado = m_trans.GetObject(idEnt, Autodis.OpenMode.ForWrite);
+          objAnidado = m_trans.GetObject(idEnt, AcDb.OpenMode.ForWrite);
           if (objAnidado != null)
             objAnidado.Erase(true);
         }
@@ -142,9 +141,9 @@ namespace Hélices
       else
       {
         // Si no, se crea
-        bloque = new Autodis.BlockTableRecord();
+        bloque = new AcDb.BlockTableRecord();
         bloque.Name = nombre;
-        Autodis.ObjectId idPresUltimaCol = tablaBloq.Add(bloque);
+        AcDb.ObjectId idPresUltimaCol = tablaBloq.Add(bloque);
         m_trans.AddNewlyCreatedDBObject(bloque, true);
       }
       return bloque;
@@ -155,15 +154,15 @@ namespace Hélices
     /// Devuelve el registro de bloque resultante
     /// </summary>
     /// <returns></returns>
-    public Autodis.BlockTableRecord DefinirBloqueSinNombre()
+    public AcDb.BlockTableRecord DefinirBloqueSinNombre()
     {
-      Autodis.BlockTableRecord bloque = null;
+      AcDb.BlockTableRecord bloque = null;
       // Acceso a la tabla de bloques
-      Autodis.BlockTable tablaBloq = (Autodis.BlockTable)m_trans.GetObject(m_db.BlockTableId, Autodis.OpenMode.ForWrite);
+      AcDb.BlockTable tablaBloq = (AcDb.BlockTable)m_trans.GetObject(m_db.BlockTableId, AcDb.OpenMode.ForWrite);
       // Creo el bloque
-      bloque = new Autodis.BlockTableRecord();
+      bloque = new AcDb.BlockTableRecord();
       bloque.Name = App.Support.StringPool.DecodeString(4159);
-      Autodis.ObjectId idPresUltimaCol = tablaBloq.Add(bloque);
+      AcDb.ObjectId idPresUltimaCol = tablaBloq.Add(bloque);
       m_trans.AddNewlyCreatedDBObject(bloque, true);
       return bloque;
     }
@@ -173,11 +172,11 @@ namespace Hélices
     /// </summary>
     /// <param name="id">ObjectId del símbolo a convertir</param>
     /// <returns></returns>
-    public string IdSímboloEnNombre(Autodis.ObjectId id)
+    public string IdSímboloEnNombre(AcDb.ObjectId id)
     {
       string nombre = null;
-      Autodis.DBObject obj = m_trans.GetObject(id, Autodis.OpenMode.ForRead);
-      Autodis.SymbolTableRecord regSímbolo = obj as Autodis.SymbolTableRecord;
+      AcDb.DBObject obj = m_trans.GetObject(id, AcDb.OpenMode.ForRead);
+      AcDb.SymbolTableRecord regSímbolo = obj as AcDb.SymbolTableRecord;
       if (regSímbolo != null)
         nombre = regSímbolo.Name;
       return nombre;
@@ -189,12 +188,12 @@ namespace Hélices
     /// <param name="ent">Entidad a comprobar</param>
     /// <param name="mensaje">Indica mostrar el mensaje</param>
     /// <returns></returns>
-    public bool EstáEnCapaBloqueada(Autodis.Entity ent, bool mensaje)
+    public bool EstáEnCapaBloqueada(AcDb.Entity ent, bool mensaje)
     {
-      Autodis.LayerTableRecord capa = (Autodis.LayerTableRecord)m_trans.GetObject(ent.LayerId, Autodis.OpenMode.ForRead);
+      AcDb.LayerTableRecord capa = (AcDb.LayerTableRecord)m_trans.GetObject(ent.LayerId, AcDb.OpenMode.ForRead);
       if (mensaje && capa.IsLocked)
       {
-        Autodice.Editor ed = Autodisco.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor;
+        AcEd.Editor ed = AcAp.Application.DocumentManager.MdiActiveDocument.Editor;
         ed.WriteMessage(App.Support.StringPool.DecodeString(4164));
       }
       return capa.IsLocked;
@@ -208,15 +207,15 @@ namespace Hélices
     /// <param name="excluirRefXAnidadas">Indica no incluir las refX anidadas</param>
     /// <param name="excluirSinNombre">Indica no incluir los bloques sin nombre</param>
     /// <returns></returns>
-    public Autodis.ObjectIdCollection RecopilarBloques(bool excluirEmEp, bool excluirRefX,
+    public AcDb.ObjectIdCollection RecopilarBloques(bool excluirEmEp, bool excluirRefX,
       bool excluirRefXAnidadas, bool excluirSinNombre)
     {
-      Autodis.BlockTable tablaBloq = (Autodis.BlockTable)m_trans.GetObject(m_db.BlockTableId, Autodis.OpenMode.ForRead);
-      Autodis.ObjectIdCollection coleccBloq = new Autodis.ObjectIdCollection();
-      Autodis.BlockTableRecord tablaBloqRegistro = null;
-      foreach (Autodis.ObjectId idEnt in tablaBloq)
+      AcDb.BlockTable tablaBloq = (AcDb.BlockTable)m_trans.GetObject(m_db.BlockTableId, AcDb.OpenMode.ForRead);
+      AcDb.ObjectIdCollection coleccBloq = new AcDb.ObjectIdCollection();
+      AcDb.BlockTableRecord tablaBloqRegistro = null;
+      foreach (AcDb.ObjectId idEnt in tablaBloq)
       {
-        tablaBloqRegistro = (Autodis.BlockTableRecord)m_trans.GetObject(idEnt, Autodis.OpenMode.ForRead);
+        tablaBloqRegistro = (AcDb.BlockTableRecord)m_trans.GetObject(idEnt, AcDb.OpenMode.ForRead);
         if (excluirEmEp && tablaBloqRegistro.IsLayout)
           continue;
         if (excluirRefXAnidadas && tablaBloqRegistro.IsDependent)
@@ -236,14 +235,14 @@ namespace Hélices
     /// Recopila los ObjetId de las presentaciones que hay en la tabla
     /// </summary>
     /// <returns></returns>
-    public Autodis.ObjectIdCollection RecopilarPresentaciones()
+    public AcDb.ObjectIdCollection RecopilarPresentaciones()
     {
-      Autodis.BlockTable tablaBloq = (Autodis.BlockTable)m_trans.GetObject(m_db.BlockTableId, Autodis.OpenMode.ForRead);
-      Autodis.ObjectIdCollection coleccBloq = new Autodis.ObjectIdCollection();
-      Autodis.BlockTableRecord tablaBloqRegistro = null;
-      foreach (Autodis.ObjectId idEnt in tablaBloq)
+      AcDb.BlockTable tablaBloq = (AcDb.BlockTable)m_trans.GetObject(m_db.BlockTableId, AcDb.OpenMode.ForRead);
+      AcDb.ObjectIdCollection coleccBloq = new AcDb.ObjectIdCollection();
+      AcDb.BlockTableRecord tablaBloqRegistro = null;
+      foreach (AcDb.ObjectId idEnt in tablaBloq)
       {
-        tablaBloqRegistro = (Autodis.BlockTableRecord)m_trans.GetObject(idEnt, Autodis.OpenMode.ForRead);
+        tablaBloqRegistro = (AcDb.BlockTableRecord)m_trans.GetObject(idEnt, AcDb.OpenMode.ForRead);
         if (!tablaBloqRegistro.IsLayout)
           continue;
 
