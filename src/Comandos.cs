@@ -25,7 +25,7 @@ namespace Hélices
             {
                 if (Application.Version.Major < 18)
                 {
-                    DialogResult R = MessageBox.Show("Se requiere como mínimo la versión de AutoCAD 2014.x64",
+                    MessageBox.Show("Se requiere como mínimo la versión de AutoCAD 2014.x64",
                         Properties.Resources.ProductName,
                         MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
@@ -36,7 +36,7 @@ namespace Hélices
                 TD.MainIcon = Autodesk.Windows.TaskDialogIcon.Error;
                 TD.AllowDialogCancellation = true;
                 TD.DefaultButton = 1;
-                int R2 = TD.Show(Application.MainWindow.Handle);
+                TD.Show(Application.MainWindow.Handle);
                 return;
             }
 

@@ -826,7 +826,7 @@ namespace Hélices
         }
         private void tbRadioBase_validating(object sender, EventArgs e)
         {
-            bool validarRadioBase = ValidarRadioBase();
+            ValidarRadioBase();
         }
         private void btnRadioBase_click(object sender, EventArgs e)
         {
@@ -958,7 +958,7 @@ namespace Hélices
         }
         private void tbRadioCara_validating(object sender, EventArgs e)
         {
-            bool validarRadioCara = ValidarRadioCara();
+            ValidarRadioCara();
         }
         private void btnRadioCara_click(object sender, EventArgs e)
         {
@@ -1091,7 +1091,7 @@ namespace Hélices
         }
         private void tbPaso_validating(object sender, EventArgs e)
         {
-            bool validarPaso = ValidarPaso();
+            ValidarPaso();
         }
         private void btnPaso_click(object sender, EventArgs e)
         {
@@ -1163,7 +1163,7 @@ namespace Hélices
         }
         private void tbAltura_validating(object sender, EventArgs e)
         {
-            bool validarAlturaHélice = ValidarAlturaHélice();
+            ValidarAlturaHélice();
         }
         private void btnAltura_click(object sender, EventArgs e)
         {
@@ -1367,7 +1367,7 @@ namespace Hélices
         private void btnAcercaDe_click(object sender, EventArgs e)
         {
             DlgAcercaDe acercaDe = new DlgAcercaDe();
-            DialogResult result = Application.ShowModalDialog(this, acercaDe);
+            Application.ShowModalDialog(this, acercaDe);
         }
         #endregion
 
@@ -1380,8 +1380,7 @@ namespace Hélices
             td.MainIcon = Autodesk.Windows.TaskDialogIcon.Warning;
             td.AllowDialogCancellation = true;
             td.DefaultButton = 1;
-            int out_index = td.Show(this.Handle);
-
+            td.Show(this.Handle);
         }
         #endregion
 

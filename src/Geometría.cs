@@ -54,8 +54,7 @@ namespace Hélices
 
 		public static Point3d PuntoMedio(Point3d pt1, Point3d pt2)
 		{
-			Point3d point3d = new Point3d((pt1.X + pt2.X) / 2.0, (pt1.Y + pt2.Y) / 2.0, (pt1.Z + pt2.Z) / 2.0);
-			return point3d;
+			return new Point3d((pt1.X + pt2.X) / 2.0, (pt1.Y + pt2.Y) / 2.0, (pt1.Z + pt2.Z) / 2.0);
 		}
 
 		public static double ÁnguloLíneas(Point3d p0, Point3d p1, Point3d p2)

@@ -2,10 +2,8 @@ using System;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.Runtime;
 using App.Support;
 
-using A = Autodesk.AutoCAD;
 using AC = Autodesk.AutoCAD.ApplicationServices;
 using ADM = Autodesk.AutoCAD.Geometry;
 
@@ -162,7 +160,7 @@ namespace Hélices
             ADM.Matrix3d matrixRotar = ADM.Matrix3d.Rotation(ángulo, miScpZAxis, ptZero);
             splineHéliceCónica.TransformBy(matrixRotar);
 
-            ObjectId idHC = CadEntityHelper.AppendEntityInTransaction(splineHéliceCónica, bd);
+            CadEntityHelper.AppendEntityInTransaction(splineHéliceCónica, bd);
         }
     }
 
@@ -298,15 +296,10 @@ namespace Hélices
 
         public static ADM.Matrix3d ObtenerMatrizSCVenSCU()
         {
-            ADM.Point3d pt = (ADM.Point3d)AC.Application.GetSystemVariable(StringPool.DecodeString(4582));
-            double length = Convert.ToDouble(AC.Application.GetSystemVariable(StringPool.DecodeString(4597)));
-            ADM.Point2d xyRelation = (ADM.Point2d)AC.Application.GetSystemVariable(StringPool.DecodeString(4614));
-            double aspect = xyRelation.X / xyRelation.Y;
             ADM.Point3d origenVista = (ADM.Point3d)AC.Application.GetSystemVariable(StringPool.DecodeString(4635));
             ADM.Vector3d posición = ((ADM.Point3d)AC.Application.GetSystemVariable(StringPool.DecodeString(1))).GetAsVector();
             double gradosDeGiroVista = Convert.ToDouble(AC.Application.GetSystemVariable(StringPool.DecodeString(4648)));
 
-            pt = SCPenSCU(pt);
             origenVista = SCPenSCU(origenVista);
             posición = SCPenSCU(posición);
 
@@ -404,7 +397,7 @@ namespace Hélices
             {
                 pTemp.ColorIndex = índiceColor;
 
-                ObjectId idIns = CadEntityHelper.AppendEntityToSpace(pTemp, db, tr);
+                CadEntityHelper.AppendEntityToSpace(pTemp, db, tr);
             }
         }
 
@@ -423,7 +416,7 @@ namespace Hélices
                 rayoD.BasePoint = pt;
                 rayoD.UnitDir = dir;
 
-                ObjectId idIns = CadEntityHelper.AppendEntityToSpace(rayoD, db, tr);
+                CadEntityHelper.AppendEntityToSpace(rayoD, db, tr);
             }
         }
     }

@@ -91,7 +91,7 @@ namespace Hélices
             }
 
             splineHéliceEsférica.TransformBy(ADM.Matrix3d.Rotation(heliceJig.Ángulo(), miScp.CoordinateSystem3d.Zaxis, ptZero));
-            ObjectId idHE = CadEntityHelper.AppendEntityInTransaction(splineHéliceEsférica, bd);
+            CadEntityHelper.AppendEntityInTransaction(splineHéliceEsférica, bd);
         }
     }
 }

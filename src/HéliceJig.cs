@@ -23,7 +23,7 @@ namespace Hélices
 			: base(curva.Clone() as Entity)
 		{
 			puntoBase = pt;
-			ánguloResultado = (ánguloActual = áng);
+			ánguloResultado = ánguloActual = áng;
 			normal = scp.CoordinateSystem3d.Zaxis;
 		}
 

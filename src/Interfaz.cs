@@ -50,7 +50,7 @@ namespace Hélices
     /// <returns></returns>
     public static string PuntoEnCadena(AcGe.Point3d pt)
     {
-      return PuntoEnCadena(pt, (AcRx.DistanceUnitFormat)(-1), -1);
+      return PuntoEnCadena(pt, AcRx.DistanceUnitFormat.Current, -1);
     }
 
     /// <summary>
@@ -74,7 +74,7 @@ namespace Hélices
     /// <returns></returns>
     public static string PuntoEnCadena(AcGe.Point2d pt)
     {
-      return PuntoEnCadena(pt, (AcRx.DistanceUnitFormat)(-1), -1);
+      return PuntoEnCadena(pt, AcRx.DistanceUnitFormat.Current, -1);
     }
 
     /// <summary>
@@ -99,7 +99,7 @@ namespace Hélices
     /// <returns></returns>
     public static string VectorEnCadena(AcGe.Vector3d v)
     {
-      return VectorEnCadena(v, (AcRx.DistanceUnitFormat)(-1), -1);
+      return VectorEnCadena(v, AcRx.DistanceUnitFormat.Current, -1);
     }
 
     /// <summary>
@@ -123,7 +123,7 @@ namespace Hélices
     /// <returns></returns>
     public static string VectorEnCadena(AcGe.Vector2d v)
     {
-      return VectorEnCadena(v, (AcRx.DistanceUnitFormat)(-1), -1);
+      return VectorEnCadena(v, AcRx.DistanceUnitFormat.Current, -1);
     }
 
     /// <summary>

@@ -12,8 +12,8 @@ namespace Hélices
     /// <summary>
     /// Objetos de las transacciones
     /// </summary>
-    protected AcDb.Database m_db;
-    protected AcDb.Transaction m_trans;
+    private AcDb.Database m_db;
+    private AcDb.Transaction m_trans;
 
     /// <summary>
     /// Constructor para la base de datos activa
@@ -49,7 +49,7 @@ namespace Hélices
       System.GC.SuppressFinalize(this);
     }
 
-    protected void Dispose(bool eliminar)
+    private void Dispose(bool eliminar)
     {
       if (eliminar && m_trans != null)
         m_trans.Dispose();
@@ -108,7 +108,7 @@ namespace Hélices
     {
       AcDb.ObjectId objIdTabla = App.Support.CadEntityHelper.GetTableIdForType(nuevoReg.GetType(), m_db);
       AcDb.SymbolTable tbl = (AcDb.SymbolTable)m_trans.GetObject(objIdTabla, AcDb.OpenMode.ForWrite);
-      AcDb.ObjectId id = tbl.Add(nuevoReg);
+      tbl.Add(nuevoReg);
       m_trans.AddNewlyCreatedDBObject(nuevoReg, true);
     }
 
@@ -143,7 +143,7 @@ namespace Hélices
         // Si no, se crea
         bloque = new AcDb.BlockTableRecord();
         bloque.Name = nombre;
-        AcDb.ObjectId idPresUltimaCol = tablaBloq.Add(bloque);
+        tablaBloq.Add(bloque);
         m_trans.AddNewlyCreatedDBObject(bloque, true);
       }
       return bloque;
@@ -162,7 +162,7 @@ namespace Hélices
       // Creo el bloque
       bloque = new AcDb.BlockTableRecord();
       bloque.Name = App.Support.StringPool.DecodeString(4159);
-      AcDb.ObjectId idPresUltimaCol = tablaBloq.Add(bloque);
+      tablaBloq.Add(bloque);
       m_trans.AddNewlyCreatedDBObject(bloque, true);
       return bloque;
     }
