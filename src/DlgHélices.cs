@@ -325,7 +325,7 @@ namespace Hélices
             this.rbEsférica.TabStop = true;
             this.rbEsférica.Text = "Esférica";
             this.rbEsférica.UseVisualStyleBackColor = true;
-            this.rbEsférica.CheckedChanged += new System.EventHandler(this.cbTipoDiseño_text);
+            this.rbEsférica.CheckedChanged += new System.EventHandler(this.rbTipo_CheckedChanged);
             // 
             // rbCónica
             // 
@@ -337,7 +337,7 @@ namespace Hélices
             this.rbCónica.TabStop = true;
             this.rbCónica.Text = "Cónica";
             this.rbCónica.UseVisualStyleBackColor = true;
-            this.rbCónica.CheckedChanged += new System.EventHandler(this.cbTipoDiseño_text);
+            this.rbCónica.CheckedChanged += new System.EventHandler(this.rbTipo_CheckedChanged);
             // 
             // rbCilíndrica
             // 
@@ -349,7 +349,7 @@ namespace Hélices
             this.rbCilíndrica.TabStop = true;
             this.rbCilíndrica.Text = "Cilíndrica";
             this.rbCilíndrica.UseVisualStyleBackColor = true;
-            this.rbCilíndrica.CheckedChanged += new System.EventHandler(this.cbTipoDiseño_text);
+            this.rbCilíndrica.CheckedChanged += new System.EventHandler(this.rbTipo_CheckedChanged);
             // 
             // gbNroVueltas
             // 
@@ -391,7 +391,7 @@ namespace Hélices
             0,
             0,
             0});
-            this.udNroVueltas.ValueChanged += new System.EventHandler(this.udNroVueltas_validating);
+            this.udNroVueltas.ValueChanged += new System.EventHandler(this.udNroVueltas_ValueChanged);
             // 
             // udNroSegmentos
             // 
@@ -414,7 +414,7 @@ namespace Hélices
             0,
             0,
             0});
-            this.udNroSegmentos.ValueChanged += new System.EventHandler(this.udNroSegmentos_validating);
+            this.udNroSegmentos.ValueChanged += new System.EventHandler(this.udNroSegmentos_ValueChanged);
             // 
             // lbNroSegmentos
             // 
@@ -455,7 +455,7 @@ namespace Hélices
             this.rbSentidoAntihorario.TabStop = true;
             this.rbSentidoAntihorario.Text = "Antihorario";
             this.rbSentidoAntihorario.UseVisualStyleBackColor = true;
-            this.rbSentidoAntihorario.CheckedChanged += new System.EventHandler(this.cbSentidoText);
+            this.rbSentidoAntihorario.CheckedChanged += new System.EventHandler(this.rbSentido_CheckedChanged);
             // 
             // rbSentidoHorario
             // 
@@ -467,7 +467,7 @@ namespace Hélices
             this.rbSentidoHorario.TabStop = true;
             this.rbSentidoHorario.Text = "Horario";
             this.rbSentidoHorario.UseVisualStyleBackColor = true;
-            this.rbSentidoHorario.CheckedChanged += new System.EventHandler(this.cbSentidoText);
+            this.rbSentidoHorario.CheckedChanged += new System.EventHandler(this.rbSentido_CheckedChanged);
             // 
             // gbDimensiones
             // 
@@ -583,7 +583,7 @@ namespace Hélices
             this.rbAltura.TabStop = true;
             this.rbAltura.Text = "Altura";
             this.rbAltura.UseVisualStyleBackColor = true;
-            this.rbAltura.CheckedChanged += new System.EventHandler(this.rbRadio_CheckedChanged);
+            this.rbAltura.CheckedChanged += new System.EventHandler(this.rbDimensiónDada_CheckedChanged);
             // 
             // rbPaso
             // 
@@ -595,7 +595,7 @@ namespace Hélices
             this.rbPaso.TabStop = true;
             this.rbPaso.Text = "Paso";
             this.rbPaso.UseVisualStyleBackColor = true;
-            this.rbPaso.CheckedChanged += new System.EventHandler(this.rbRadio_CheckedChanged);
+            this.rbPaso.CheckedChanged += new System.EventHandler(this.rbDimensiónDada_CheckedChanged);
             // 
             // tbAltura
             // 
@@ -657,7 +657,7 @@ namespace Hélices
         #endregion
 
         #region "Funciones de eventos"
-        private void cbTipoDiseño_text(object sender, EventArgs e)
+        private void rbTipo_CheckedChanged(object sender, EventArgs e)
         {
             if (rbCilíndrica.Checked)
             {
@@ -739,7 +739,7 @@ namespace Hélices
             lbRadioCara.Enabled = valor;
             btnCaraPick.Enabled = valor;
         }
-        private void cbSentidoText(object sender, EventArgs e)
+        private void rbSentido_CheckedChanged(object sender, EventArgs e)
         {
             sentido = (rbSentidoHorario.Checked) ? Sentido.Horario : Sentido.Antihorario;
             this.pnlPreview.Invalidate();
@@ -1045,7 +1045,7 @@ namespace Hélices
             }
             base.Show();
         }
-        private void rbRadio_CheckedChanged(object sender, EventArgs e)
+        private void rbDimensiónDada_CheckedChanged(object sender, EventArgs e)
         {
             if (rbPaso.Checked)
             {
@@ -1212,11 +1212,11 @@ namespace Hélices
             }
             base.Show();
         }
-        private void udNroSegmentos_validating(object sender, EventArgs e)
+        private void udNroSegmentos_ValueChanged(object sender, EventArgs e)
         {
             nroSegmentos = Convert.ToInt16(udNroSegmentos.Value);
         }
-        private void udNroVueltas_validating(object sender, EventArgs e)
+        private void udNroVueltas_ValueChanged(object sender, EventArgs e)
         {
             nroVueltas = Convert.ToDouble(udNroVueltas.Value);
             this.pnlPreview.Invalidate();

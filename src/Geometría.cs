@@ -59,25 +59,25 @@ namespace Hélices
 
 		public static double ÁnguloLíneas(Point3d p0, Point3d p1, Point3d p2)
 		{
-			Vector3d vectorTo = p0.GetVectorTo(p1);
-			Vector3d vectorTo2 = p0.GetVectorTo(p2);
-			if (vectorTo.IsZeroLength())
+			Vector3d v1 = p0.GetVectorTo(p1);
+			Vector3d v2 = p0.GetVectorTo(p2);
+			if (v1.IsZeroLength())
 			{
 				return 0.0;
 			}
-			if (vectorTo2.IsZeroLength())
+			if (v2.IsZeroLength())
 			{
 				return 0.0;
 			}
-			return Math.Acos(vectorTo.DotProduct(vectorTo2) / (vectorTo.Length * vectorTo2.Length));
+			return Math.Acos(v1.DotProduct(v2) / (v1.Length * v2.Length));
 		}
 
 		public static bool ConjugadoArmónico(Point3d p, Point3d a, Point3d b, out Point3d x)
 		{
 			x = Point3d.Origin;
 			Tolerance tolerance = new Tolerance(1E-06, 1E-06);
-			Point3d point3d = PuntoMedio(a, b);
-			if (!p.IsEqualTo(point3d, tolerance))
+			Point3d puntoMedio = PuntoMedio(a, b);
+			if (!p.IsEqualTo(puntoMedio, tolerance))
 			{
 				if (!p.IsEqualTo(a, tolerance))
 				{
@@ -85,28 +85,28 @@ namespace Hélices
 					{
 						if (!a.IsEqualTo(b, tolerance))
 						{
-							Vector3d vector3d = p.GetVectorTo(a);
-							if (!vector3d.IsParallelTo(p.GetVectorTo(b), tolerance))
+							Vector3d vectorPA = p.GetVectorTo(a);
+							if (!vectorPA.IsParallelTo(p.GetVectorTo(b), tolerance))
 							{
 								return false;
 							}
-							double num = a.DistanceTo(b);
-							double num2 = 0.5 * num;
-							double num3 = point3d.DistanceTo(p);
-							double num4 = 0.0;
-							double num5 = 0.0;
-							Vector3d normal = point3d.GetVectorTo(p).GetNormal();
-							if (num3 < num2)
+							double distanciaAB = a.DistanceTo(b);
+							double semidistancia = 0.5 * distanciaAB;
+							double distanciaMedioP = puntoMedio.DistanceTo(p);
+							double cateto = 0.0;
+							double distanciaMedioX = 0.0;
+							Vector3d normal = puntoMedio.GetVectorTo(p).GetNormal();
+							if (distanciaMedioP < semidistancia)
 							{
-								num4 = Math.Sqrt(num2 * num2 - num3 * num3);
-								num5 = num2 / Math.Cos(Math.Atan(num4 / num3));
+								cateto = Math.Sqrt(semidistancia * semidistancia - distanciaMedioP * distanciaMedioP);
+								distanciaMedioX = semidistancia / Math.Cos(Math.Atan(cateto / distanciaMedioP));
 							}
 							else
 							{
-								num4 = Math.Sqrt(num3 * num3 - num2 * num2);
-								num5 = num2 * Math.Cos(Math.Atan(num4 / num2));
+								cateto = Math.Sqrt(distanciaMedioP * distanciaMedioP - semidistancia * semidistancia);
+								distanciaMedioX = semidistancia * Math.Cos(Math.Atan(cateto / semidistancia));
 							}
-							x = point3d + normal * num5;
+							x = puntoMedio + normal * distanciaMedioX;
 							return true;
 						}
 						x = a;
@@ -124,16 +124,16 @@ namespace Hélices
 		public static Point3d ProyectarPuntoSCU(Point3d p, Point3d q, Vector3d normal)
 		{
 			Plane plane = new Plane(q, normal);
-			Point3d point3d = (Point3d)Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable("VIEWDIR");
-			Vector3d direccionSCU = BDatos.SCPenSCU(point3d.GetAsVector());
+			Point3d direcciónVista = (Point3d)Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable("VIEWDIR");
+			Vector3d direccionSCU = BDatos.SCPenSCU(direcciónVista.GetAsVector());
 			return p.Project(plane, direccionSCU);
 		}
 
 		public static Point3d ProyectarPuntoSCP(Point3d p, Point3d q, Vector3d normal)
 		{
 			Plane plane = new Plane(q, normal);
-			Point3d point3d = (Point3d)Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable("VIEWDIR");
-			Vector3d direccion = point3d.GetAsVector();
+			Point3d direcciónVista = (Point3d)Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable("VIEWDIR");
+			Vector3d direccion = direcciónVista.GetAsVector();
 			return p.Project(plane, direccion);
 		}
 

@@ -17,13 +17,13 @@ namespace Hélices
 
         private int mPuntos;
 
-        private double mDiámetroInicial;
+        private double mRadioInicial;
 
-        private double mDiámetroFinal;
+        private double mRadioFinal;
 
         private double mEspiras;
 
-        private double mEspira;
+        private double mAltura;
 
         private Sentido mSentidoGiro;
 
@@ -33,25 +33,25 @@ namespace Hélices
         {
             mPaso = 1D;
             mPuntos = 24;
-            mDiámetroInicial = 1D;
-            mDiámetroFinal = 1D;
+            mRadioInicial = 1D;
+            mRadioFinal = 1D;
             mEspiras = 3D;
             mSentidoGiro = Sentido.Antihorario;
             mPuntoBase = ADM.Point3d.Origin;
-            mEspira = mPaso * mEspiras;
+            mAltura = mPaso * mEspiras;
         }
 
         public HéliceCónica(ADM.Point3d c, double ri, double rf, double p, double e, Sentido s, int n)
         {
             mPuntos = n;
             mPuntoBase = c;
-            mDiámetroInicial = ri;
-            mDiámetroFinal = rf;
+            mRadioInicial = ri;
+            mRadioFinal = rf;
             mPaso = p;
             mEspiras = e;
             mSentidoGiro = s;
 
-            mEspira = p * e;
+            mAltura = p * e;
         }
 
         public ADM.Point3dCollection ObtenerPuntos() { return ObtenerPuntos(mPuntos); }
@@ -59,28 +59,28 @@ namespace Hélices
         {
             ADM.Point3dCollection puntosCónica = new ADM.Point3dCollection();
 
-            double dEspira = mEspira;
+            double altura = mAltura;
             double paso = mPaso / puntos;
             double x = 0D, y = 0D, z = 0D;
 
-            double diámetroInicial = mDiámetroInicial;
-            double diámetroFinal = mDiámetroFinal;
-            double inclinaciónDiámetro = (diámetroInicial - diámetroFinal) / dEspira;
+            double radioInicial = mRadioInicial;
+            double radioFinal = mRadioFinal;
+            double inclinaciónRadio = (radioInicial - radioFinal) / altura;
 
             double deltaPhi = cPI2 * mEspiras;
             double sentido = (mSentidoGiro == Sentido.Horario ? 1.0D : -1.0D);
 
-            for (double e = 0D; e < dEspira - paso / 2D; e += paso)
+            for (double e = 0D; e < altura - paso / 2D; e += paso)
             {
-                x = (diámetroInicial - inclinaciónDiámetro * e) * Math.Cos((deltaPhi * e) * sentido / dEspira);
-                y = (diámetroInicial - inclinaciónDiámetro * e) * Math.Sin((deltaPhi * e) * sentido / dEspira);
+                x = (radioInicial - inclinaciónRadio * e) * Math.Cos((deltaPhi * e) * sentido / altura);
+                y = (radioInicial - inclinaciónRadio * e) * Math.Sin((deltaPhi * e) * sentido / altura);
                 z = e;
                 puntosCónica.Add(mPuntoBase.Add(new ADM.Vector3d(x, y, z)));
             }
 
-            x = diámetroFinal * Math.Cos(deltaPhi * sentido);
-            y = diámetroFinal * Math.Sin(deltaPhi * sentido);
-            z = dEspira;
+            x = radioFinal * Math.Cos(deltaPhi * sentido);
+            y = radioFinal * Math.Sin(deltaPhi * sentido);
+            z = altura;
             puntosCónica.Add(mPuntoBase.Add(new ADM.Vector3d(x, y, z)));
 
             return puntosCónica;
@@ -88,39 +88,39 @@ namespace Hélices
 
         private ADM.Vector3d Tangente(double e)
         {
-            double diámetroInicial = mDiámetroInicial;
-            double diámetroFinal = mDiámetroFinal;
-            double difDiámetros = diámetroInicial - diámetroFinal;
-            double dEspira = mEspira;
+            double radioInicial = mRadioInicial;
+            double radioFinal = mRadioFinal;
+            double difRadios = radioInicial - radioFinal;
+            double altura = mAltura;
             double espiras = mEspiras;
             double sentido = (mSentidoGiro == Sentido.Horario ? 1.0D : -1.0D);
 
-            double phi = Math.PI * 2.0D * espiras * e * sentido / dEspira;
-            double varDiámetroAltura = Math.PI * 2.0D * espiras * sentido / dEspira;
-            double varRDeAltura = -(difDiámetros * Math.Cos(phi) / dEspira) -
-                varDiámetroAltura * (diámetroInicial - difDiámetros * e / dEspira) * Math.Sin(phi);
-            double varRSeAltura = varDiámetroAltura * (diámetroInicial - difDiámetros * e / dEspira) * Math.Cos(phi) -
-                difDiámetros * Math.Sin(phi) / dEspira;
-            double varZCaAltura = 1.0D;
-            double r = (diámetroInicial - difDiámetros * e / dEspira) * Math.Cos(phi);
-            double s = (diámetroInicial - difDiámetros * e / dEspira) * Math.Sin(phi);
+            double phi = Math.PI * 2.0D * espiras * e * sentido / altura;
+            double varÁnguloAltura = Math.PI * 2.0D * espiras * sentido / altura;
+            double varXAltura = -(difRadios * Math.Cos(phi) / altura) -
+                varÁnguloAltura * (radioInicial - difRadios * e / altura) * Math.Sin(phi);
+            double varYAltura = varÁnguloAltura * (radioInicial - difRadios * e / altura) * Math.Cos(phi) -
+                difRadios * Math.Sin(phi) / altura;
+            double varZAltura = 1.0D;
+            double r = (radioInicial - difRadios * e / altura) * Math.Cos(phi);
+            double s = (radioInicial - difRadios * e / altura) * Math.Sin(phi);
             double t = e;
             double x = 0.0D;
-            double scpPuntoX = varRDeAltura * x + r;
-            double scpPuntoY = varRSeAltura * x + s;
-            double scpPuntoZ = varZCaAltura * x + t;
+            double scpPuntoX = varXAltura * x + r;
+            double scpPuntoY = varYAltura * x + s;
+            double scpPuntoZ = varZAltura * x + t;
             ADM.Point3d scpPunto = new ADM.Point3d(scpPuntoX, scpPuntoY, scpPuntoZ);
             x = 5D;
-            scpPuntoX = varRDeAltura * x + r;
-            scpPuntoY = varRSeAltura * x + s;
-            scpPuntoZ = varZCaAltura * x + t;
+            scpPuntoX = varXAltura * x + r;
+            scpPuntoY = varYAltura * x + s;
+            scpPuntoZ = varZAltura * x + t;
             ADM.Point3d scpPuntoEnd = new ADM.Point3d(scpPuntoX, scpPuntoY, scpPuntoZ);
 
             return scpPunto.GetVectorTo(scpPuntoEnd);
         }
 
         public ADM.Vector3d TangenteInicial() { return Tangente(0D); }
-        public ADM.Vector3d TangenteFinal() { return Tangente(mEspira); }
+        public ADM.Vector3d TangenteFinal() { return Tangente(mAltura); }
 
         public void Trazar()
         {
