@@ -20,8 +20,8 @@ namespace Hélices
         [CommandMethod("LorviTia", "HELICE+", CommandFlags.Modal)]
         static public void Hélice()
         {
-            int H = Application.Version.Major;
-            if (H < 18 || (H == 18 && Application.Version.Minor < 1))
+            int VersiónMayor = Application.Version.Major;
+            if (VersiónMayor < 18 || (VersiónMayor == 18 && Application.Version.Minor < 1))
             {
                 if (Application.Version.Major < 18)
                 {
@@ -44,8 +44,8 @@ namespace Hélices
 	int Dimzin = DWG.Dimzin;
 	DWG.Dimzin = 0;
 	DlgHélices Hé = new DlgHélices();
-            DialogResult? Ventana = Application.ShowModalDialog(Application.MainWindow.Handle, Hé, true);
-            if (Ventana == DialogResult.OK)
+            DialogResult? Resultado = Application.ShowModalDialog(Application.MainWindow.Handle, Hé, true);
+            if (Resultado == DialogResult.OK)
                 Hé.DibujarHélice();
             DWG.Dimzin = Dimzin;
         }
